@@ -77,15 +77,13 @@ namespace qrcode
         {
             try
             {
-                // A missing "win" or "clb" key gives null, Equals then throws, and the catch skips
-                // every key after it.
                 var windowStart = ConfigurationManager.AppSettings["win"];
-                if (windowStart.Equals("0"))
+                if (windowStart == "0")
                 {
                     TopMost = false;
                     chkOnTop.Checked = false;
                 }
-                else if (windowStart.Equals("1"))
+                else if (windowStart == "1")
                 {
                     TopMost = true;
                     chkOnTop.Checked = true;
@@ -96,11 +94,11 @@ namespace qrcode
                     chkOnTop.Checked = false;
                 }
                 var clipboardStart = ConfigurationManager.AppSettings["clb"];
-                if (clipboardStart.Equals("1"))
+                if (clipboardStart == "1")
                 {
                     chkClipboard.Checked = true;
                 }
-                else if (clipboardStart.Equals("0"))
+                else if (clipboardStart == "0")
                 {
                     chkClipboard.Checked = false;
                 }
@@ -181,19 +179,28 @@ namespace qrcode
 
         private void rbPng_CheckedChanged(object sender, EventArgs e)
         {
-            SaveConfig("fmt", "0");
+            if (rbPng.Checked)
+            {
+                SaveConfig("fmt", "0");
+            }
             btnOK.Focus();
         }
 
         private void rbJpeg_CheckedChanged(object sender, EventArgs e)
         {
-            SaveConfig("fmt", "1");
+            if (rbJpeg.Checked)
+            {
+                SaveConfig("fmt", "1");
+            }
             btnOK.Focus();
         }
 
         private void rbBitmap_CheckedChanged(object sender, EventArgs e)
         {
-            SaveConfig("fmt", "2");
+            if (rbBitmap.Checked)
+            {
+                SaveConfig("fmt", "2");
+            }
             btnOK.Focus();
         }
 
