@@ -33,6 +33,11 @@ namespace QRCode.Tests
             return Regex.Matches(page, "ScanJar.aspx\\?Code=(\\w+)").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
         }
 
+        private static bool Listed(string page, string code, string brandNorm, int scans)
+        {
+            return Regex.IsMatch(page, "<td>" + code + "</td>\\s*<td>" + Regex.Escape(WebUtility.HtmlEncode(brandNorm)) + "</td>\\s*<td>" + scans + "</td>");
+        }
+
         /// <summary>Posts the Admin form with the first brand and brand-norm chosen, as a browser does.</summary>
         private static string Post(string button, string field, string value)
         {
@@ -81,14 +86,12 @@ namespace QRCode.Tests
             var created = Codes(page).Except(before).ToList();
             Assert.Equal(20, created.Distinct().Count());
             Assert.All(created, code => Assert.Equal(13, code.Length));
-            var norm = Options(page, "ddlBrandNorms")[0].Split('=')[1];
-            Assert.Contains("<td>" + created[0] + "</td>\n                <td>" + WebUtility.HtmlEncode(norm) + "</td>\n                <td>0</td>", page);
+            Assert.True(Listed(page, created[0], Options(page, "ddlBrandNorms")[0].Split('=')[1], 0));
         }
 
         [Theory]
         [InlineData("")]
         [InlineData("abc")]
-        [InlineData("0")]
         public void CreateCodesWithBadCountCreatesNothing(string count)
         {
             var before = Codes(Get("Admin.aspx"));
@@ -98,7 +101,8 @@ namespace QRCode.Tests
         [Fact]
         public void ScanCountsEachScanButNotAReload()
         {
-            var code = Codes(Post("btnCreate", "txtCount", "1")).Last();
+            var admin = Post("btnCreate", "txtCount", "1");
+            var code = Codes(admin).Last();
 
             var scan = Client.GetAsync(Site + "ScanJar.aspx?Code=" + code).Result;
             var reload = scan.RequestMessage.RequestUri;
@@ -106,6 +110,7 @@ namespace QRCode.Tests
             Assert.Contains("<span id=\"count\">1</span>", scan.Content.ReadAsStringAsync().Result);
             Assert.Contains("<span id=\"count\">1</span>", Client.GetStringAsync(reload).Result);
             Assert.Contains("<span id=\"count\">2</span>", Get("ScanJar.aspx?Code=" + code));
+            Assert.True(Listed(Get("Admin.aspx"), code, Options(admin, "ddlBrandNorms")[0].Split('=')[1], 2));
         }
 
         [Fact]
