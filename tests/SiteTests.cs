@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace QRCode.Tests
@@ -111,6 +112,18 @@ namespace QRCode.Tests
             Assert.Contains("<span id=\"count\">1</span>", Client.GetStringAsync(reload).Result);
             Assert.Contains("<span id=\"count\">2</span>", Get("ScanJar.aspx?Code=" + code));
             Assert.True(Listed(Get("Admin.aspx"), code, Options(admin, "ddlBrandNorms")[0].Split('=')[1], 2));
+        }
+
+        [Fact]
+        public void ScansAtTheSameTimeEachShowTheirOwnCode()
+        {
+            var sid = Guid.NewGuid().ToString();
+            var pages = Enumerable.Range(0, 10).Select(i => Task.Factory.StartNew(
+                () => new WebClient().DownloadString(Site + "ScanJar.aspx?Code=C" + i + "&sid=" + sid), TaskCreationOptions.LongRunning)).ToList();
+            for (int i = 0; i < pages.Count; i++)
+            {
+                Assert.Contains("<span id=\"code\">C" + i + "</span>", pages[i].Result);
+            }
         }
 
         [Fact]

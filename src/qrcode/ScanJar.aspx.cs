@@ -7,10 +7,10 @@ namespace QRCode
 {
     public partial class ScanJar : System.Web.UI.Page
     {
-       public static int ScanCount = 0;
-       public static string Code=string.Empty;
+       public int ScanCount = 0;
+       public string Code=string.Empty;
 
-       private static System.Collections.Hashtable ht = new System.Collections.Hashtable();
+       private System.Collections.Hashtable ht = new System.Collections.Hashtable();
         protected void Page_Load(object sender, EventArgs e)
         {
             Code = Request.QueryString["Code"];
