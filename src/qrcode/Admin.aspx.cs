@@ -62,7 +62,7 @@ namespace QRCode
             {
                 int count = 0;
                 int.TryParse(txtCount.Text, out count);
-                if (count > 0)
+                if (count > 0 && ddlBrandNorms.SelectedItem != null)
                 {
                     for (int i = 0; i < count; i++)
                     {
