@@ -9,9 +9,9 @@ namespace QRCode
 {
     public partial class Admin : System.Web.UI.Page
     {
-        public  static List<BrandNorm> ListBrand = new List<BrandNorm>();
-        public static List<string> Brands = new List<string>();
-        public static List<Scan> scanList = new List<Scan>();
+        public  List<BrandNorm> ListBrand = new List<BrandNorm>();
+        public List<string> Brands = new List<string>();
+        public List<Scan> scanList = new List<Scan>();
        
         protected void Page_Load(object sender, EventArgs e)
         {
