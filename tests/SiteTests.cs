@@ -118,6 +118,7 @@ namespace QRCode.Tests
         public void ScansAtTheSameTimeEachShowTheirOwnCode()
         {
             var sid = Guid.NewGuid().ToString();
+            // A WebClient on a thread of its own each: Mono's shared HttpClient sends these one by one.
             var pages = Enumerable.Range(0, 10).Select(i => Task.Factory.StartNew(
                 () => new WebClient().DownloadString(Site + "ScanJar.aspx?Code=C" + i + "&sid=" + sid), TaskCreationOptions.LongRunning)).ToList();
             for (int i = 0; i < pages.Count; i++)
