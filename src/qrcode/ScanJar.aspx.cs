@@ -10,7 +10,7 @@ namespace QRCode
        public int ScanCount = 0;
        public string Code=string.Empty;
 
-       private System.Collections.Hashtable ht = new System.Collections.Hashtable();
+       private System.Collections.Hashtable sids = new System.Collections.Hashtable();
         protected void Page_Load(object sender, EventArgs e)
         {
             Code = Request.QueryString["Code"];
@@ -29,9 +29,9 @@ namespace QRCode
                 Response.End();
              }
              
-              if (!IsPostBack&&ht[sid]==null)
+              if (!IsPostBack&&sids[sid]==null)
               {
-                  ht.Add(sid, "..");
+                  sids.Add(sid, "..");
 
                
               }
