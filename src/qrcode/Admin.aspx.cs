@@ -20,20 +20,20 @@ namespace QRCode
             
             if (!IsPostBack)
             {
-                ListItemCollection list = new ListItemCollection();
+                ListItemCollection brandItems = new ListItemCollection();
                 foreach (var item in Brands)
                 {
-                    list.Add(new ListItem(item, item));
+                    brandItems.Add(new ListItem(item, item));
                 }
-                ddlBrand.DataSource = list;
+                ddlBrand.DataSource = brandItems;
                 ddlBrand.DataBind();
 
-                ListItemCollection list1 = new ListItemCollection();
+                ListItemCollection brandNormItems = new ListItemCollection();
                 foreach (var item in ListBrand)
                 {
-                    list1.Add(new ListItem(string.Format("{0}-{1}", item.Brand,item.Norms), item.ID.ToString()));
+                    brandNormItems.Add(new ListItem(string.Format("{0}-{1}", item.Brand,item.Norms), item.ID.ToString()));
                 }
-                ddlBrandNorms.DataSource = list1;
+                ddlBrandNorms.DataSource = brandNormItems;
                 ddlBrandNorms.DataTextField = "Text";
                 ddlBrandNorms.DataValueField = "Value";
                 ddlBrandNorms.DataBind();
@@ -48,10 +48,10 @@ namespace QRCode
             if (!string.IsNullOrEmpty(txtBrand.Text))
             {
                 string brand = ddlBrand.SelectedValue;
-                BrandNorm c = new BrandNorm();
-                c.Norms = txtBrand.Text.Trim();
-                c.Brand = brand;
-                Main.InsertBrandNorm(c);
+                BrandNorm brandNorm = new BrandNorm();
+                brandNorm.Norms = txtBrand.Text.Trim();
+                brandNorm.Brand = brand;
+                Main.InsertBrandNorm(brandNorm);
             }
             this.Response.Redirect(Request.Url.ToString());
         }
